@@ -121,6 +121,8 @@ namespace Obvibex
                 if (key != null)
                 {
                     string[] siteKeys = key.GetValueNames();
+                    // order site0, site1 … by their number: a shorter name has the smaller number.
+                    Array.Sort(siteKeys, (a, b) => a.Length != b.Length ? a.Length - b.Length : string.CompareOrdinal(a, b));
 
                     foreach (string site in siteKeys)
                         if (site.StartsWith("site"))
