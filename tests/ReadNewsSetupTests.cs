@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using Microsoft.Win32;
-using Obvibex;
 using Xunit;
 
 namespace Obvibex.Tests
