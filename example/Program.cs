@@ -3,7 +3,7 @@ using System.Linq;
 using Obvibex;
 
 // Does the host's part that Internet Explorer plays for a page: creates the control,
-// asks for its safety options by the IObjectSafety IID, then scripts it.
+// asks through IObjectSafety for its safety options for scripting (IDispatch), then scripts it.
 // Arguments: Name=value for KeyOne, KeyTwo, Timeout or Sites; each calls the matching setter.
 class Program
 {
@@ -13,7 +13,7 @@ class Program
 
         Guid iid = new Guid("CB5BDC81-93C1-11CF-8F20-00805F2CD064");
         Type safety = typeof(ReadNewsSetup).GetInterfaces().First(i => i.GUID == iid);
-        object[] options = { iid, 0, 0 };
+        object[] options = { new Guid("00020400-0000-0000-C000-000000000046"), 0, 0 };
         safety.GetMethod("GetInterfaceSafetyOptions").Invoke(setup, options);
         Console.WriteLine("Supported safety options: " + options[1]);
         Console.WriteLine("Enabled safety options: " + options[2]);

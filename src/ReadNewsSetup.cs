@@ -11,11 +11,19 @@ namespace Obvibex
         const int INTERFACESAFE_FOR_UNTRUSTED_CALLER = 0x00000001;
         const int INTERFACESAFE_FOR_UNTRUSTED_DATA = 0x00000002;
         const int S_OK = 0;
+        const int E_NOINTERFACE = unchecked((int)0x80004002);
+        static readonly Guid IID_IDispatch = new Guid("00020400-0000-0000-C000-000000000046");
+        static readonly Guid IID_IDispatchEx = new Guid("A6EF9860-C720-11D0-9337-00A0C90DCAA9");
 
         int IObjectSafety.GetInterfaceSafetyOptions(ref Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
         {
-            // With any guid/riid, set the supported opitons as SAFE FOR SCRIPTING and SAFE FOR UNTRUSTED DATA.
-            // Set the enabled options the same as well.
+            // Only for IDispatch/IDispatchEx, the interfaces a page's script uses, set the supported opitons as
+            // SAFE FOR SCRIPTING and SAFE FOR UNTRUSTED DATA. Set the enabled options the same as well.
+            if (riid != IID_IDispatch && riid != IID_IDispatchEx)
+            {
+                pdwSupportedOptions = pdwEnabledOptions = 0;
+                return E_NOINTERFACE;
+            }
             pdwSupportedOptions = INTERFACESAFE_FOR_UNTRUSTED_DATA | INTERFACESAFE_FOR_UNTRUSTED_CALLER;
             pdwEnabledOptions = INTERFACESAFE_FOR_UNTRUSTED_DATA | INTERFACESAFE_FOR_UNTRUSTED_CALLER;
             return S_OK;
@@ -23,7 +31,7 @@ namespace Obvibex
         }
         int IObjectSafety.SetInterfaceSafetyOptions(ref Guid riid, int dwOptionSetMask, int dwEnabledOptions)
         {
-            return S_OK;
+            return riid == IID_IDispatch || riid == IID_IDispatchEx ? S_OK : E_NOINTERFACE;
         }
 
         public string getValue()
@@ -101,7 +109,7 @@ namespace Obvibex
 
         public void setTimeout(string Timeout)
         {
-            int keyTimeout = Convert.ToInt16(Timeout);
+            int keyTimeout = Convert.ToInt32(Timeout);
             string keyPath = @"SOFTWARE\Obvibex\ReadNews";
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(keyPath, true))
             {

@@ -19,16 +19,23 @@ namespace Obvibex.Tests
         }
 
         [Fact]
-        public void SafetyHandshakeAnswersSafeForUntrustedCallerAndData()
+        public void SafetyHandshakeAnswersSafeForScriptingThroughIDispatchAlone()
         {
             Guid iid = new Guid("CB5BDC81-93C1-11CF-8F20-00805F2CD064");
+            Guid dispatch = new Guid("00020400-0000-0000-C000-000000000046");
             Type safety = typeof(ReadNewsSetup).GetInterfaces().Single(i => i.GUID == iid);
-            object[] options = { iid, 0, 0 };
+            object[] options = { dispatch, 0, 0 };
 
             Assert.Equal(0, safety.GetMethod("GetInterfaceSafetyOptions").Invoke(setup, options));
             Assert.Equal(3, options[1]);
             Assert.Equal(3, options[2]);
-            Assert.Equal(0, safety.GetMethod("SetInterfaceSafetyOptions").Invoke(setup, new object[] { iid, 3, 3 }));
+            Assert.Equal(0, safety.GetMethod("SetInterfaceSafetyOptions").Invoke(setup, new object[] { dispatch, 3, 3 }));
+
+            const int E_NOINTERFACE = unchecked((int)0x80004002);
+            options = new object[] { iid, 0, 0 };
+            Assert.Equal(E_NOINTERFACE, safety.GetMethod("GetInterfaceSafetyOptions").Invoke(setup, options));
+            Assert.Equal(0, options[2]);
+            Assert.Equal(E_NOINTERFACE, safety.GetMethod("SetInterfaceSafetyOptions").Invoke(setup, new object[] { iid, 3, 3 }));
         }
 
         [Fact]
